@@ -101,9 +101,9 @@ public class GameController : MonoBehaviour
         GameObject rightSpawn = GameObject.Find("RightCrane/RightContainerSpawn");
         if (ownsCraneTwo)
         {
-            leftSpawn.SetActive(ownsCraneOneForkilftTwo);
+            leftSpawn.SetActive(ownsCraneTwoForkliftTwo);
         }
-        rightSpawn.SetActive(ownsCraneTwoForkliftTwo);
+        rightSpawn.SetActive(ownsCraneOneForkilftTwo);
         // Ships are attempted every 5 seconds from start but skip while paused.
         InvokeRepeating("SpawnShip", 0.0f, 5.0f);
         // Example: from 10 in 0.5 steps, speed reaches 18 after 16 increases, about 465 seconds
