@@ -133,6 +133,7 @@ public class PlayTests
         Assert.Equal(3, PlayerPrefs.GetInt("HIGHSCORE"));
         Assert.Equal("High Score: 3", Text("MenuUI/HighScoreText"));
         Assert.True(Shown("RewardAddUI"));
+        Assert.Null(GameObject.Find("Lane/Explosion"));
     }
 
     [Fact]
