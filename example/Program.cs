@@ -23,7 +23,7 @@ public static class Program
                     Console.WriteLine("cannot do: " + line.Trim());
                 }
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
             {
                 Console.WriteLine("cannot do: " + line.Trim());
             }
