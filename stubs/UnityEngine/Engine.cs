@@ -82,7 +82,8 @@ namespace UnityEngine
             float nearest = float.MaxValue;
             foreach (Collider c in Colliders())
             {
-                if (c.Raycast(ray, out RaycastHit hit, nearest) && (hit.point - ray.origin).magnitude < nearest)
+                // The hit comes no farther than the nearest one so far.
+                if (c.Raycast(ray, out RaycastHit hit, nearest))
                 {
                     first = c;
                     nearest = (hit.point - ray.origin).magnitude;
