@@ -78,11 +78,11 @@ public static class Program
         foreach (Transform child in parent)
         {
             GameObject o = child.gameObject;
-            string name = path + "/" + o.name;
             if (!o.activeSelf)
             {
                 continue;
             }
+            string name = path + "/" + o.name;
             Graphic graphic = o.GetComponent<Graphic>();
             Button button = o.GetComponent<Button>();
             if (button != null)

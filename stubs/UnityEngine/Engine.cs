@@ -102,12 +102,12 @@ namespace UnityEngine
         public static bool Click(string path)
         {
             Button button = GameObject.Find(path)?.GetComponent<Button>();
-            Transform t = button?.transform;
-            while (t != null && t.GetComponent<Canvas>() == null)
+            Canvas canvas = null;
+            for (Transform t = button?.transform; t != null && canvas == null; t = t.parent)
             {
-                t = t.parent;
+                canvas = t.GetComponent<Canvas>();
             }
-            if (button == null || !button.interactable || t == null || !t.GetComponent<Canvas>().enabled)
+            if (button == null || !button.interactable || canvas == null || !canvas.enabled)
             {
                 return false;
             }
