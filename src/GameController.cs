@@ -112,7 +112,7 @@ public class GameController : MonoBehaviour
         InitAdds();
     }
 
-    private void FixedUpdate()
+    private void Update()
     {
         HandleTouch();
         HandleClick();
@@ -229,6 +229,16 @@ public class GameController : MonoBehaviour
         this.RequestInterstitial();
     }
 
+    private void OnDestroy()
+    {
+        // The video is one object for the whole run; a reloaded scene's controller must not stay
+        // on it.
+        this.rewardBasedVideo.OnAdFailedToLoad -= this.HandleRewardBasedVideoFailedToLoad;
+        this.rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+        this.rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
+        this.rewardBasedVideo.OnAdLeavingApplication -= this.HandleRewardBasedVideoLeftApplication;
+    }
+
     public void PlayRewardAd()
     {
         if (rewardBasedVideo.IsLoaded())
@@ -247,7 +257,8 @@ public class GameController : MonoBehaviour
 
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        Application.LoadLevel(Application.loadedLevel);
+        // No reload here: the scene would request again on load and fail again. PlayRewardAd
+        // reloads when no video is loaded.
     }
 
     public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
@@ -279,7 +290,7 @@ public class GameController : MonoBehaviour
 
     public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        Application.LoadLevel(Application.loadedLevel);
+        // No reload here, as for the video: GameOver reloads when no interstitial is loaded.
     }
 
     public void HandleOnAdClosed(object sender, EventArgs args)
@@ -300,8 +311,8 @@ public class GameController : MonoBehaviour
 
     private AdRequest GetAdRequest()
     {
-        // When consent is set the request adds the npa extra with value 1.
-        return (hasConsent ? new AdRequest.Builder().AddExtra("npa", "1").Build() : new AdRequest.Builder().Build());
+        // Without consent the request adds the npa (non-personalized ads) extra with value 1.
+        return (hasConsent ? new AdRequest.Builder().Build() : new AdRequest.Builder().AddExtra("npa", "1").Build());
     }
 
     public void GameOver()

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using GoogleMobileAds.Api;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Play;
 
@@ -36,21 +38,26 @@ public class AdsTests
     public void RewardOfferGivesPointsForTheVideoOnly()
     {
         InPlay("POINTS", 5);
-        Miss();
-        Assert.True(Shown("RewardAddUI"));
-        Assert.Contains("ad: rewarded video", Printed(() => Click("RewardAddUI/YesButton")));
-        Assert.Equal(15, PlayerPrefs.GetInt("POINTS"));
-        Assert.NotEmpty(PlayerPrefs.GetString("LAST_REWARD_ADD_KEY"));
-        Assert.True(Shown("MenuUI"));
-        Assert.False(Shown("RewardAddUI"));
-
-        InPlay("POINTS", 5);
+        Text earlierScenePoints = GameObject.Find("StoreUI/PointsText").GetComponent<Text>();
         Miss();
         Assert.Empty(Printed(() => Click("RewardAddUI/NoButton")));
         Assert.Equal(5, PlayerPrefs.GetInt("POINTS"));
         Assert.NotEmpty(PlayerPrefs.GetString("LAST_REWARD_ADD_KEY"));
         Assert.True(Shown("MenuUI"));
         Assert.False(Shown("RewardAddUI"));
+
+        InPlay("POINTS", 5);
+        Miss();
+        Assert.True(Shown("RewardAddUI"));
+        string printed = Printed(() => Click("RewardAddUI/YesButton"));
+        Assert.Contains("ad: rewarded video", printed);
+        Assert.Contains("npa=1", printed);
+        Assert.Equal(15, PlayerPrefs.GetInt("POINTS"));
+        Assert.NotEmpty(PlayerPrefs.GetString("LAST_REWARD_ADD_KEY"));
+        Assert.True(Shown("MenuUI"));
+        Assert.False(Shown("RewardAddUI"));
+        // The earlier scenes' controllers no longer answer the one video.
+        Assert.Equal("Points: 5", earlierScenePoints.text);
     }
 
     [Fact]
@@ -59,7 +66,7 @@ public class AdsTests
         InPlay("ADD_CONSENT", "True", "LAST_REWARD_ADD_KEY", DateTime.Now.ToString());
         string printed = Printed(Miss);
         Assert.Contains("ad: interstitial", printed);
-        Assert.Contains("npa=1", printed);
+        Assert.Contains("no extras", printed);
         Assert.NotEmpty(PlayerPrefs.GetString("LAST_ADD_TIME"));
         Assert.False(Shown("RewardAddUI"));
         Assert.True(Shown("MenuUI"));
@@ -68,6 +75,21 @@ public class AdsTests
         Assert.DoesNotContain("ad:", Printed(Miss));
         Assert.False(Shown("RewardAddUI"));
         Assert.True(Shown("MenuUI"));
+
+        // With no ad to load, the game still plays and the game over goes back to the menu.
+        MobileAds.Offline = true;
+        try
+        {
+            InPlay("LAST_REWARD_ADD_KEY", DateTime.Now.ToString());
+            Engine.Step();
+            Assert.True(Shown("InGameUI"));
+            Assert.DoesNotContain("ad:", Printed(Miss));
+            Assert.True(Shown("MenuUI"));
+        }
+        finally
+        {
+            MobileAds.Offline = false;
+        }
     }
 
     [Fact]

@@ -1,17 +1,21 @@
 // Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api), with only the members that the
-// game calls. No network: a load fills at once, and showing an ad prints one line naming it and the
-// extras of the request it was loaded with, then raises the ad's events.
+// game calls. No network: a load fills at once (or, while MobileAds.Offline is set, fails at once),
+// and showing an ad prints one line naming it and the extras of the request it was loaded with, then
+// raises the ad's events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-#pragma warning disable CS0067 // failing to load and leaving the application never happen here
+#pragma warning disable CS0067 // leaving the application never happens here
 
 namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
         public static void Initialize(string appId) { }
+
+        /// <summary>Stand-in only: while set, as with no network, every load fails.</summary>
+        public static bool Offline { get; set; }
     }
 
     public class AdRequest
@@ -50,7 +54,11 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
-        public void LoadAd(AdRequest request) { loaded = request; }
+        public void LoadAd(AdRequest request)
+        {
+            loaded = MobileAds.Offline ? null : request;
+            if (MobileAds.Offline) OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
+        }
 
         public bool IsLoaded() => loaded != null;
 
@@ -77,8 +85,9 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            loaded = request;
+            loaded = MobileAds.Offline ? null : request;
             this.adUnitId = adUnitId;
+            if (MobileAds.Offline) OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
         }
 
         public bool IsLoaded() => loaded != null;

@@ -1,7 +1,7 @@
 // Stand-in host for the Unity engine: not part of Unity's API. It plays the engine's part for the
 // example and the tests: builds the scene through the builder it is given, wakes it, runs fixed
-// steps (Start, FixedUpdate, triggers, coroutines, repeated invokes, destroys, scene loads) and
-// takes the player's keys, touches, mouse clicks and button presses.
+// steps (Start, Update, FixedUpdate, triggers, coroutines, repeated invokes, destroys with
+// OnDestroy, scene loads) and takes the player's keys, touches, mouse clicks and button presses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -118,6 +118,10 @@ namespace UnityEngine
 
         static void Load()
         {
+            foreach (GameObject o in objects.ToList())
+            {
+                Destroyed(o);
+            }
             objects.Clear();
             destroys.Clear();
             routines.Clear();
@@ -145,6 +149,10 @@ namespace UnityEngine
             {
                 b.started = true;
                 Send(b, "Start");
+            }
+            foreach (MonoBehaviour b in Behaviours())
+            {
+                Send(b, "Update");
             }
             foreach (MonoBehaviour b in Behaviours())
             {
@@ -187,10 +195,10 @@ namespace UnityEngine
                 else if (o is GameObject go)
                 {
                     go.transform.Detach();
-                    foreach (GameObject d in Tree(go))
+                    foreach (GameObject d in Tree(go).ToList())
                     {
                         objects.Remove(d);
-                        d.destroyed = true;
+                        Destroyed(d);
                     }
                 }
             }
@@ -198,6 +206,16 @@ namespace UnityEngine
             if (loadPending)
             {
                 Load();
+            }
+        }
+
+        /// <summary>Marks the object destroyed and sends OnDestroy to its behaviours that were awoken.</summary>
+        static void Destroyed(GameObject o)
+        {
+            o.destroyed = true;
+            foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().Where(b => b.awoken).ToList())
+            {
+                Send(b, "OnDestroy");
             }
         }
 
