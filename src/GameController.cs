@@ -42,7 +42,7 @@ public class GameController : MonoBehaviour
     private DateTime lastAdd;
     public bool hasConsent;
     public static bool ownsCraneTwo;
-    public static bool ownsCraneOneForkilftTwo;
+    public static bool ownsCraneOneForkliftTwo;
     public static bool ownsCraneTwoForkliftTwo;
     private CraneController leftCraneController;
     private CraneController rightCraneController;
@@ -63,7 +63,7 @@ public class GameController : MonoBehaviour
         // Purchases are stored as the strings "true" or "false"; anything else counts as not
         // owned.
         ownsCraneTwo = PlayerPrefs.GetString(OWNS_CRANE_TWO, "false") == "true" ? true : false;
-        ownsCraneOneForkilftTwo = PlayerPrefs.GetString(OWNS_CRANE_ONE_FORKLIFT, "false") == "true" ? true : false;
+        ownsCraneOneForkliftTwo = PlayerPrefs.GetString(OWNS_CRANE_ONE_FORKLIFT, "false") == "true" ? true : false;
         ownsCraneTwoForkliftTwo = PlayerPrefs.GetString(OWNS_CRANE_TWO_FORKLIFT, "false") == "true" ? true : false;
         craneBoostLevel = PlayerPrefs.GetInt(CRANE_BOOST_LEVEL, 0);
         forkliftBoostLevel = PlayerPrefs.GetInt(FORKLIFT_BOOST_LEVEL, 0);
@@ -91,19 +91,18 @@ public class GameController : MonoBehaviour
         rightCraneController = GameObject.Find("RightCrane").GetComponent(typeof(CraneController)) as CraneController;
         uiController = GameObject.Find("GameController").GetComponent(typeof(UIController)) as UIController;
         craneTwo = GameObject.Find("LeftCrane");
-        craneOneForkliftTwo = GameObject.Find("LeftCrane/RightForklift");
-        craneTwoForkliftTwo = GameObject.Find("RightCrane/RightForklift");
+        craneTwoForkliftTwo = GameObject.Find("LeftCrane/RightForklift");
+        craneOneForkliftTwo = GameObject.Find("RightCrane/RightForklift");
         craneTwo.SetActive(ownsCraneTwo);
-        // Objects and flags are paired crosswise here, so renaming either side needs care.
-        craneTwoForkliftTwo.SetActive(ownsCraneOneForkilftTwo);
-        craneOneForkliftTwo.SetActive(ownsCraneTwoForkliftTwo);
+        craneOneForkliftTwo.SetActive(ownsCraneOneForkliftTwo);
+        craneTwoForkliftTwo.SetActive(ownsCraneTwoForkliftTwo);
         GameObject leftSpawn = GameObject.Find("LeftCrane/RightContainerSpawn");
         GameObject rightSpawn = GameObject.Find("RightCrane/RightContainerSpawn");
         if (ownsCraneTwo)
         {
             leftSpawn.SetActive(ownsCraneTwoForkliftTwo);
         }
-        rightSpawn.SetActive(ownsCraneOneForkilftTwo);
+        rightSpawn.SetActive(ownsCraneOneForkliftTwo);
         // Ships are attempted every 5 seconds from start but skip while paused.
         InvokeRepeating("SpawnShip", 0.0f, 5.0f);
         // Example: from 10 in 0.5 steps, speed reaches 18 after 16 increases, about 465 seconds
