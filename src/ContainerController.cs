@@ -97,7 +97,7 @@ public class ContainerController : MonoBehaviour
             GetComponent<Renderer>().enabled = false;
             Instantiate(explosionPrefab, position, Quaternion.identity).transform.parent = other.transform.parent;
             audioData.PlayOneShot(explosionSound, 0.9f);
-            GameController.isGamePased = true;
+            GameController.isGamePaused = true;
             // GameOver is delayed 1.5 s so the explosion and its sound can play first.
             StartCoroutine (EndGame ());
         }

@@ -24,7 +24,7 @@ public class ContainerSpawnController : MonoBehaviour
     {
         // The reloading flag keeps a second coroutine from starting while the first is still
         // waiting.
-        if (!GameController.isGamePased && container == null && !reloading)
+        if (!GameController.isGamePaused && container == null && !reloading)
         {
             reloading = true;
             Reload();

@@ -50,7 +50,7 @@ public class CraneController : MonoBehaviour
 
     public void FixedUpdate()
     {
-        if (!GameController.isGamePased)
+        if (!GameController.isGamePaused)
         {
             if (!isLoading && outOfAmmo)
             {
@@ -182,7 +182,7 @@ public class CraneController : MonoBehaviour
 
     public void DropContainer()
     {
-        if (!isLoading && !outOfAmmo && !GameController.isGamePased)
+        if (!isLoading && !outOfAmmo && !GameController.isGamePaused)
         {
             // Throws if no object tagged Container exists, since the closest result would be null.
             ContainerController container = FindClosestByTag("Container").GetComponent(typeof(ContainerController)) as ContainerController;

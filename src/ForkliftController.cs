@@ -59,7 +59,7 @@ public class ForkliftController : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (!GameController.isGamePased)
+        if (!GameController.isGamePaused)
         {
             if (isAtSpawn && !isContainerSpawned)
             {

@@ -37,7 +37,7 @@ public class GameController : MonoBehaviour
     private int shipSpeedIteration;
 
     public static float curShipSpeed;
-    public static bool isGamePased;
+    public static bool isGamePaused;
 
     private DateTime lastAdd;
     public bool hasConsent;
@@ -82,7 +82,7 @@ public class GameController : MonoBehaviour
         shipSpeedIteration = 1;
         curShipSpeed = shipSpeed;
         // Starts paused; nothing spawns or moves until something clears this flag.
-        isGamePased = true;
+        isGamePaused = true;
     }
 
     private void InitAssets()
@@ -119,7 +119,7 @@ public class GameController : MonoBehaviour
 
     private void HandleClick()
     {
-        if (!isGamePased)
+        if (!isGamePaused)
         {
             if (ownsCraneTwo)
             {
@@ -139,7 +139,7 @@ public class GameController : MonoBehaviour
 
     private void HandleTouch()
     {
-        if (!isGamePased && Input.touchCount > 0)
+        if (!isGamePaused && Input.touchCount > 0)
         {
             Touch touch = Input.GetTouch(0);
             if (ownsCraneTwo)
@@ -171,7 +171,7 @@ public class GameController : MonoBehaviour
 
     public void SpawnShip()
     {
-        if (!isGamePased)
+        if (!isGamePaused)
         {
             int index = UnityEngine.Random.Range(0, shipPrefabs.Count);
             GameObject selectedShip = shipPrefabs[index];
@@ -317,7 +317,7 @@ public class GameController : MonoBehaviour
     public void GameOver()
     {
         uiController.UpdateHighScore();
-        isGamePased = true;
+        isGamePaused = true;
         bool showAdd = IsTimerUp(LAST_ADD_KEY, showAddThreshold);
         // The reward offer takes priority over the interstitial when both timers are up.
         if (IsTimerUp(LAST_REWARD_ADD_KEY, showRewardAddThreshold))

@@ -105,7 +105,7 @@ public class UIController : MonoBehaviour
         {
             tutorialCanvas.enabled = true;
         }
-        else { inGameCanvas.enabled = true; GameController.isGamePased = false; }
+        else { inGameCanvas.enabled = true; GameController.isGamePaused = false; }
 
         closeTutorialButton.onClick.AddListener(OnCloseTutorialClic);
     }
@@ -162,7 +162,7 @@ public class UIController : MonoBehaviour
         tutorialCanvas.enabled = false;
         PlayerPrefs.SetString(READ_TUTORIAL, "True");
         inGameCanvas.enabled = true;
-        GameController.isGamePased = false;
+        GameController.isGamePaused = false;
     }
 
     void InitMenuUI() {
@@ -200,7 +200,7 @@ public class UIController : MonoBehaviour
     }
 
     void OnResumeClick() {
-        GameController.isGamePased = false;
+        GameController.isGamePaused = false;
         menuCanvas.enabled = false;
         inGameCanvas.enabled = true;
     }

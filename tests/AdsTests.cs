@@ -30,7 +30,7 @@ public class AdsTests
     {
         Loaded();
         DropAt(-60);
-        Until(() => GameController.isGamePased, 1);
+        Until(() => GameController.isGamePaused, 1);
         Engine.Wait(1.5f);
     }
 

@@ -124,7 +124,7 @@ public class PlayTests
         Engine.Step(30);
         GameObject container = Loaded();
         DropAt(-60);
-        Until(() => GameController.isGamePased, 1);
+        Until(() => GameController.isGamePaused, 1);
         Assert.False(container.GetComponent<MeshRenderer>().enabled);
         GameObject explosion = GameObject.Find("Lane/Explosion");
         Assert.Equal(container.transform.position.y + 20, explosion.transform.position.y, 3);
@@ -170,7 +170,7 @@ public class PlayTests
 
         Click("MenuUI/StartButton");
         GameObject container = Loaded();
-        GameController.isGamePased = true;
+        GameController.isGamePaused = true;
         Engine.Key(KeyCode.W);
         Engine.Step(3);
         Assert.Equal(21, container.transform.position.y, 3);

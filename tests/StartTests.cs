@@ -39,19 +39,19 @@ public class StartTests
         Start("ADD_CONSENT", "True");
         Click("MenuUI/StartButton");
         Assert.True(Shown("TutorialUI"));
-        Assert.True(GameController.isGamePased);
+        Assert.True(GameController.isGamePaused);
 
         Click("TutorialUI/CloseButton");
         Assert.True(Shown("InGameUI"));
         Assert.Equal("Score: 0", Text("InGameUI/ScoreText"));
         Assert.Equal("Level: 1", Text("InGameUI/LevelText"));
-        Assert.False(GameController.isGamePased);
+        Assert.False(GameController.isGamePaused);
 
         Application.LoadLevel(Application.loadedLevel);
         Engine.Step();
         Click("MenuUI/StartButton");
         Assert.False(Shown("TutorialUI"));
         Assert.True(Shown("InGameUI"));
-        Assert.False(GameController.isGamePased);
+        Assert.False(GameController.isGamePaused);
     }
 }
