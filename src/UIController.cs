@@ -107,7 +107,7 @@ public class UIController : MonoBehaviour
         }
         else { inGameCanvas.enabled = true; GameController.isGamePaused = false; }
 
-        closeTutorialButton.onClick.AddListener(OnCloseTutorialClic);
+        closeTutorialButton.onClick.AddListener(OnCloseTutorialClick);
     }
 
     void InitRewardAdUI()
@@ -157,7 +157,7 @@ public class UIController : MonoBehaviour
         Application.LoadLevel(Application.loadedLevel);
     }
 
-    void OnCloseTutorialClic()
+    void OnCloseTutorialClick()
     {
         tutorialCanvas.enabled = false;
         PlayerPrefs.SetString(READ_TUTORIAL, "True");
@@ -311,29 +311,29 @@ public class UIController : MonoBehaviour
         // Ownership flags are stored as the strings "true" and "false"; any other value counts as
         // not owned.
         bool ownedCraneTwo = PlayerPrefs.GetString(gameManager.OWNS_CRANE_TWO, "false") == "true";
-        bool ownedCraneForkliftOne = PlayerPrefs.GetString(gameManager.OWNS_CRANE_ONE_FORKLIFT, "false") == "true";
-        bool ownedCraneForkliftTwo = PlayerPrefs.GetString(gameManager.OWNS_CRANE_TWO_FORKLIFT, "false") == "true";
+        bool ownedCraneOneForkliftTwo = PlayerPrefs.GetString(gameManager.OWNS_CRANE_ONE_FORKLIFT, "false") == "true";
+        bool ownedCraneTwoForkliftTwo = PlayerPrefs.GetString(gameManager.OWNS_CRANE_TWO_FORKLIFT, "false") == "true";
 
         int craneBoostLevel = PlayerPrefs.GetInt(gameManager.CRANE_BOOST_LEVEL,0);
         int forkliftBoostLevel = PlayerPrefs.GetInt(gameManager.FORKLIFT_BOOST_LEVEL, 0);
 
         //Car Tiers
         SetAssetState("CraneOne", true, 200);
-        SetAssetState("CraneOneFLTwo", ownedCraneForkliftOne, 200);
+        SetAssetState("CraneOneFLTwo", ownedCraneOneForkliftTwo, 200);
         SetAssetState("CraneTwo", ownedCraneTwo, 100);
-        SetAssetState("CraneTwoFLTwo", ownedCraneForkliftTwo, 200);
+        SetAssetState("CraneTwoFLTwo", ownedCraneTwoForkliftTwo, 200);
 
         //Boosts crane
-        bool isGargageCraneBoostLevelMax = craneBoostLevel == 3;
-        int nextCranetBoostLevel = craneBoostLevel >= 3 ? 3 : craneBoostLevel + 1;
-        int nextCraneBoostLevel = nextCranetBoostLevel >= 1 ? nextCranetBoostLevel : 1;
-        SetBootState("CraneBoost", isGargageCraneBoostLevelMax, 100 * (nextCraneBoostLevel * 2), nextCranetBoostLevel);
+        bool isCraneBoostLevelMax = craneBoostLevel == 3;
+        int nextCraneBoostLevel = craneBoostLevel >= 3 ? 3 : craneBoostLevel + 1;
+        int nextCraneBoost = nextCraneBoostLevel >= 1 ? nextCraneBoostLevel : 1;
+        SetBoostState("CraneBoost", isCraneBoostLevelMax, 100 * (nextCraneBoost * 2), nextCraneBoostLevel);
 
         //Boosts forklift
-        bool isGargageForkliftBoostLevelMax = forkliftBoostLevel == 3;
+        bool isForkliftBoostLevelMax = forkliftBoostLevel == 3;
         int nextForkliftBoostLevel = forkliftBoostLevel >= 3 ? 3 : forkliftBoostLevel + 1;
         int nextForkliftBoost = nextForkliftBoostLevel >= 1 ? nextForkliftBoostLevel : 1;
-        SetBootState("FLBoost", isGargageForkliftBoostLevelMax, 100 * (nextForkliftBoost * 2), nextForkliftBoostLevel);
+        SetBoostState("FLBoost", isForkliftBoostLevelMax, 100 * (nextForkliftBoost * 2), nextForkliftBoostLevel);
     }
 
     /// <summary>
@@ -349,7 +349,7 @@ public class UIController : MonoBehaviour
     /// <summary>
     /// For boosts, "owned" means the maximum level is reached.
     /// </summary>
-    void SetBootState(string name, bool owned, int price, int level) {
+    void SetBoostState(string name, bool owned, int price, int level) {
         SetAssetState(name, owned, price);
         GameObject.Find(name+"/Value").GetComponent<Text>().text = "Level: "+level;
     }
@@ -363,9 +363,9 @@ public class UIController : MonoBehaviour
 
         if(owned == false) {
             DeselectButtons();
-            Color finalColur;
-            ColorUtility.TryParseHtmlString("#FFAB00", out finalColur);
-            GameObject.Find(name+"/Background").GetComponent<Graphic>().color = finalColur;
+            Color finalColour;
+            ColorUtility.TryParseHtmlString("#FFAB00", out finalColour);
+            GameObject.Find(name+"/Background").GetComponent<Graphic>().color = finalColour;
 
             selectedAsset = name;
             selectedAssetPrice = price;
@@ -387,10 +387,10 @@ public class UIController : MonoBehaviour
     /// Every name in buttons needs a matching scene object with a Background child.
     /// </summary>
     void DeselectButtons() {
-        Color finalColur;
-        ColorUtility.TryParseHtmlString("#606060", out finalColur);
+        Color finalColour;
+        ColorUtility.TryParseHtmlString("#606060", out finalColour);
         foreach(string item in buttons) {
-            GameObject.Find(item+"/Background").GetComponent<Graphic>().color = finalColur;
+            GameObject.Find(item+"/Background").GetComponent<Graphic>().color = finalColour;
         }
     }
 
