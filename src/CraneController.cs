@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class CraneController : MonoBehaviour
 {
     private string CRANE_BOOST_LEVEL = "CRANE_BOOST_LEVEL";
-    private Transform topCranePrefab;
+    private Transform tower;
     private Transform fromRotation;
     private Transform toRotation;
     private Transform toRotationLeft;
@@ -17,8 +17,8 @@ public class CraneController : MonoBehaviour
     private bool isLoading = false;
     private bool outOfAmmo = true;
     private float speed;
-    private ContainerSpawnController leftSpawnGO;
-    private ContainerSpawnController rightSpawnGO;
+    private ContainerSpawnController leftSpawnController;
+    private ContainerSpawnController rightSpawnController;
     private DIRECTION curDirection;
     public GameObject leftSpawn;
     public GameObject rightSpawn;
@@ -40,12 +40,12 @@ public class CraneController : MonoBehaviour
         outOfAmmo = true;
         // Lookups use the object's name as a path, so two cranes with the same name would find the
         // same children.
-        topCranePrefab = GameObject.Find(this.gameObject.name + "/Tower").GetComponent<Transform>();
+        tower = GameObject.Find(this.gameObject.name + "/Tower").GetComponent<Transform>();
         fromRotation = GameObject.Find(this.gameObject.name + "/StartRotation").GetComponent<Transform>();
         toRotation = GameObject.Find(this.gameObject.name + "/EndRotation").GetComponent<Transform>();
         toRotationLeft = GameObject.Find(this.gameObject.name + "/EndRotationLeft").GetComponent<Transform>();
-        leftSpawnGO = leftSpawn.GetComponent(typeof(ContainerSpawnController)) as ContainerSpawnController;
-        rightSpawnGO = rightSpawn.GetComponent(typeof(ContainerSpawnController)) as ContainerSpawnController;
+        leftSpawnController = leftSpawn.GetComponent(typeof(ContainerSpawnController)) as ContainerSpawnController;
+        rightSpawnController = rightSpawn.GetComponent(typeof(ContainerSpawnController)) as ContainerSpawnController;
     }
 
     public void FixedUpdate()
@@ -81,19 +81,19 @@ public class CraneController : MonoBehaviour
         // favoured.
         if (UnityEngine.Random.Range(0, 2) == 0)
         {
-            if (leftSpawnGO.container != null)
+            if (leftSpawnController.container != null)
             {
                 SetLeftDirection();
-            } else if (rightSpawnGO.container != null)
+            } else if (rightSpawnController.container != null)
             {
                 SetRightDirection();
             }
         } else
         {
-            if (rightSpawnGO.container != null)
+            if (rightSpawnController.container != null)
             {
                 SetRightDirection();
-            } else if (leftSpawnGO.container != null)
+            } else if (leftSpawnController.container != null)
             {
                 SetLeftDirection();
             }
@@ -105,7 +105,7 @@ public class CraneController : MonoBehaviour
         isLoading = true;
         outOfAmmo = false;
         // Clearing the reference makes that spawn controller reload while the crane is busy.
-        rightSpawnGO.container = null;
+        rightSpawnController.container = null;
         curDirection = DIRECTION.RIGHT;
     }
 
@@ -113,7 +113,7 @@ public class CraneController : MonoBehaviour
     {
         isLoading = true;
         outOfAmmo = false;
-        leftSpawnGO.container = null;
+        leftSpawnController.container = null;
         curDirection = DIRECTION.LEFT;
     }
 
@@ -121,7 +121,7 @@ public class CraneController : MonoBehaviour
     {
         // These compare the quaternion's y component, not an angle in degrees; its sign tells
         // which side of start the tower is on.
-        if ((curDirection == DIRECTION.LEFT && topCranePrefab.rotation.y <= 0) || (curDirection == DIRECTION.RIGHT && topCranePrefab.rotation.y >= 0))
+        if ((curDirection == DIRECTION.LEFT && tower.rotation.y <= 0) || (curDirection == DIRECTION.RIGHT && tower.rotation.y >= 0))
         {
             isLoading = false;
         }
@@ -129,19 +129,19 @@ public class CraneController : MonoBehaviour
 
     private void RotateCraneToStart()
     {
-        if (curDirection == DIRECTION.RIGHT && topCranePrefab.rotation.y <= 0)
+        if (curDirection == DIRECTION.RIGHT && tower.rotation.y <= 0)
         {
-            topCranePrefab.Rotate(Vector3.up * Time.deltaTime * GetSpeed(), Space.World);
-        } else if (curDirection == DIRECTION.LEFT && topCranePrefab.rotation.y >= 0)
+            tower.Rotate(Vector3.up * Time.deltaTime * GetSpeed(), Space.World);
+        } else if (curDirection == DIRECTION.LEFT && tower.rotation.y >= 0)
         {
-            topCranePrefab.Rotate(Vector3.down * Time.deltaTime * GetSpeed(), Space.World);
+            tower.Rotate(Vector3.down * Time.deltaTime * GetSpeed(), Space.World);
         }   
     }
 
     private void StopRotationOnContainerSpawn()
     {
         // Also a quaternion component comparison against the end markers.
-        if (topCranePrefab.rotation.y < toRotation.rotation.y || topCranePrefab.rotation.y > toRotationLeft.rotation.y)
+        if (tower.rotation.y < toRotation.rotation.y || tower.rotation.y > toRotationLeft.rotation.y)
         {
             rotationFinished = true;
         }
@@ -151,11 +151,11 @@ public class CraneController : MonoBehaviour
     {
         if (curDirection == DIRECTION.RIGHT)
         {
-            topCranePrefab.Rotate(Vector3.down * Time.deltaTime * GetSpeed(), Space.World);
+            tower.Rotate(Vector3.down * Time.deltaTime * GetSpeed(), Space.World);
         }
         if (curDirection == DIRECTION.LEFT)
         {
-            topCranePrefab.Rotate(Vector3.up * Time.deltaTime * GetSpeed(), Space.World);
+            tower.Rotate(Vector3.up * Time.deltaTime * GetSpeed(), Space.World);
         }
     }
 
