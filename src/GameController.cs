@@ -62,9 +62,9 @@ public class GameController : MonoBehaviour
     {
         // Purchases are stored as the strings "true" or "false"; anything else counts as not
         // owned.
-        ownsCraneTwo = PlayerPrefs.GetString(OWNS_CRANE_TWO, "false") == "true" ? true : false;
-        ownsCraneOneForkliftTwo = PlayerPrefs.GetString(OWNS_CRANE_ONE_FORKLIFT, "false") == "true" ? true : false;
-        ownsCraneTwoForkliftTwo = PlayerPrefs.GetString(OWNS_CRANE_TWO_FORKLIFT, "false") == "true" ? true : false;
+        ownsCraneTwo = PlayerPrefs.GetString(OWNS_CRANE_TWO, "false") == "true";
+        ownsCraneOneForkliftTwo = PlayerPrefs.GetString(OWNS_CRANE_ONE_FORKLIFT, "false") == "true";
+        ownsCraneTwoForkliftTwo = PlayerPrefs.GetString(OWNS_CRANE_TWO_FORKLIFT, "false") == "true";
         craneBoostLevel = PlayerPrefs.GetInt(CRANE_BOOST_LEVEL, 0);
         forkliftBoostLevel = PlayerPrefs.GetInt(FORKLIFT_BOOST_LEVEL, 0);
         // Consent is compared to "True" with a capital letter, unlike the ownership flags.

@@ -5,7 +5,7 @@ public class WFX_Demo_Wall : MonoBehaviour {
     public WFX_Demo_New demo;
 
     void OnMouseDown() {        
-        RaycastHit hit = new RaycastHit(); ;
+        RaycastHit hit = new RaycastHit();
         // Tests only this wall's collider, up to 9999 units, so other colliders cannot block the
         // hit.
         if (GetComponent<Collider>().Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 9999))

@@ -12,10 +12,9 @@ public class WaterController : MonoBehaviour
         // Range with int arguments excludes the upper bound, so this is a 50% chance.
         if(UnityEngine.Random.Range(0, 2) == 1)
         {
-            var currentWacterPosition = transform.position;
-            // Subtracting a negative raises the water by 1.1.
-            currentWacterPosition.y -= -1.1f;
-            transform.position = currentWacterPosition;
+            var currentWaterPosition = transform.position;
+            currentWaterPosition.y += 1.1f;
+            transform.position = currentWaterPosition;
         }
         initialPosition = transform.position;
     }
